@@ -336,6 +336,8 @@ namespace Rain
                 if (danmakus[danmakuSeek] == null)
                 {
                     Danmaku = new ShadowDanmaku2(text);
+                    if (!enableShadowEffect)
+                        Danmaku.Effect = null;
                     danmakus[danmakuSeek] = Danmaku;
                 }
                 else

@@ -142,10 +142,9 @@ namespace Rain
         /// </returns>
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // Only left and right are set from values[0], so top and bottom stay 0 even after
-            // scaling.
+            // values[0] is applied to top and bottom; left and right stay 0.
             double edge = System.Convert.ToDouble(values[0]);
-            Thickness thickness = new Thickness(edge,0,edge,0);
+            Thickness thickness = new Thickness(0,edge,0,edge);
             double left = thickness.Left;
             double top = thickness.Top;
             double right = thickness.Right;
@@ -159,8 +158,8 @@ namespace Rain
             //窗体高度大于0的时候按比例缩放
             if (height > 0)
             {
-                // Horizontal edges are scaled by height, not width, so the margin keeps its
-                // proportion to the window height; e.g. 30 at 384 high gives 15.
+                // The edges keep their proportion to the window height; e.g. 30 at 384 high
+                // gives 15.
                 left = left * height / 768;
                 right = right * height / 768;
                 top = top*height/768;

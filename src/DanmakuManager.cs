@@ -34,7 +34,7 @@ namespace Rain
         public bool ShowAnim;
         /// <summary>
         /// Empties the queue and frees all lanes; curCount is reset without stopping running
-        /// animations.
+        /// animations, whose later Completed does not take it below zero.
         /// </summary>
         public void ClearInLine()
         {
@@ -332,7 +332,7 @@ namespace Rain
                 if (danmakuSeek >= MAX_ELEMENT_COUNT)
                     danmakuSeek = danmakuSeek % MAX_ELEMENT_COUNT;
                 // Slots are filled lazily and later reused in ring order, so an element still on
-                // screen can be given new text.
+                // screen can be given new text; its last shot then ends here as in Completed.
                 if (danmakus[danmakuSeek] == null)
                 {
                     Danmaku = new ShadowDanmaku2(text);
@@ -343,6 +343,17 @@ namespace Rain
                 else
                 {
                     Danmaku = danmakus[danmakuSeek];
+                    if (container.Children.Contains(Danmaku))
+                    {
+                        curCount--;
+                        container.Children.Remove(Danmaku);
+                        if (Danmaku.LineIndex >= 0 && Danmaku.LineIndex < DanmakuManager.LINE_COUNT)
+                        {
+                            if (lastInline[Danmaku.LineIndex] == Danmaku)
+                                lastInline[Danmaku.LineIndex] = null;
+                            Danmaku.LineIndex = -1;
+                        }
+                    }
                     Danmaku.Text = text;
                 }
                 danmakuSeek++;
@@ -369,7 +380,11 @@ namespace Rain
                     anim = new DoubleAnimation();
                     anim.Completed += (object o, EventArgs a) =>
                         {
-                            curCount--;
+                            // A clock replaced by a later shot no longer owns the element.
+                            if (o != Danmaku.clock)
+                                return;
+                            if (curCount > 0)
+                                curCount--;
                             container.Children.Remove(Danmaku);
                             if (Danmaku.LineIndex >= 0 && Danmaku.LineIndex < DanmakuManager.LINE_COUNT)
                             {
@@ -419,7 +434,8 @@ namespace Rain
                 anim.SpeedRatio = speedRatio * (anim.From.Value - anim.To.Value - Danmaku.Width) / (anim.From.Value - anim.To.Value) * (W + OffsetPixels) / W;
                 TranslateTransform tt = new TranslateTransform();
                 Danmaku.RenderTransform = tt;
-                tt.BeginAnimation(TranslateTransform.XProperty, anim);
+                Danmaku.clock = anim.CreateClock();
+                tt.ApplyAnimationClock(TranslateTransform.XProperty, Danmaku.clock);
             }
             catch (Exception ex)
             {

@@ -23,6 +23,10 @@ namespace Rain
         /// only once.
         /// </summary>
         public DoubleAnimation anim;
+        /// <summary>
+        /// The clock of the latest shot; the manager ignores Completed from earlier ones.
+        /// </summary>
+        public AnimationClock clock;
         private List<string> ForeColors = new List<string>() {
             "#13a1d0",
             "#f66c35",
@@ -46,7 +50,7 @@ namespace Rain
             "#8c20ff",
             "#ff0089"
         };
-        private Random r = new Random();
+        private static Random r = new Random();
         public ShadowDanmaku2(string text)
         {
             FontSize = 36;

@@ -320,8 +320,7 @@ namespace Rain
                 }));
                 return;
             }
-            // Despite its name, this holds a lane index, not a height.
-            int LineHeight = usableLine();
+            int line = usableLine();
             ShadowDanmaku2 Danmaku = null;
             try
             {
@@ -368,10 +367,10 @@ namespace Rain
                 // spacing check see the full text length.
                 Danmaku.Width = ft.Width;
 
-                Danmaku.Margin = new System.Windows.Thickness(0, lineLocationY(LineHeight), 0, 0);
+                Danmaku.Margin = new System.Windows.Thickness(0, lineLocationY(line), 0, 0);
                 container.Children.Add(Danmaku);
-                Danmaku.LineIndex = LineHeight;
-                lastInline[LineHeight] = Danmaku;
+                Danmaku.LineIndex = line;
+                lastInline[line] = Danmaku;
                 DoubleAnimation anim = null;
                 // The Completed handler captures this element, so it is attached only on the first
                 // shot and reused afterwards.

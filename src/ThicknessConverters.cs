@@ -92,13 +92,13 @@ namespace Rain
             {
                 return new Thickness(width,0,width,0);
             }
-            double h = System.Convert.ToDouble(values[1]);
+            double w = System.Convert.ToDouble(values[1]);
             //窗体宽度大于0的时候按比例缩放
-            if (h > 0)
+            if (w > 0)
             {
                 // Scales against the 1366 design width, e.g. d = 40 in a 683-wide window gives 40
                 // * 683 / 1366 = 20.
-                width = d * h / 1366;
+                width = d * w / 1366;
                 return new Thickness(width,0,width,0);
             }
             else

@@ -32,7 +32,7 @@ namespace Rain
             FontSize = 36;
             Text = text;
             this.Fill = new System.Windows.Media.SolidColorBrush(
-                (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(ForeColors[r.Next(0, 12)]));
+                (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(ForeColors[r.Next(0, ForeColors.Count)]));
             this.Stroke = System.Windows.Media.Brushes.Black;
             // Measures and arranges up front so the size is known before it is placed on a canvas.
             this.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));

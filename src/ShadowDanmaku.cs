@@ -42,9 +42,7 @@ namespace Rain
         {
             FontSize = 36;
             Text = text;
-            // Next(0, 7) matches the seven ForeColors2 entries and must be changed together with
-            // that list.
-            this.Foreground = new SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(ForeColors2[r.Next(0, 7)]));
+            this.Foreground = new SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(ForeColors2[r.Next(0, ForeColors2.Count)]));
 
             this.Effect = new DropShadowEffect
             {

@@ -59,8 +59,7 @@ namespace Rain
             // dark backgrounds.
             this.Stroke = new SolidColorBrush(Colors.White);
             this.StrokeThickness = 0.75;
-            // Next(0, 7) must track the ForeColors2 length.
-            this.Fill = new SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(ForeColors2[r.Next(0, 7)]));
+            this.Fill = new SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(ForeColors2[r.Next(0, ForeColors2.Count)]));
             this.Effect = new DropShadowEffect
             {
                 Color = Colors.Black,

@@ -206,12 +206,12 @@ namespace Rain
                 {
                     if (textSeek < danmuInfos.Count)
                     {
-                        // c is the time left until a full 1000 ms has passed since the last shot.
-                        int c = 1000 - (int)(DateTime.Now - _lastShootTime).TotalMilliseconds;
+                        // Time left until a full 1000 ms has passed since the last shot.
+                        int waitMs = 1000 - (int)(DateTime.Now - _lastShootTime).TotalMilliseconds;
                         // Trimming is done only when more than 100 ms remain, so it stays inside
                         // the wait and does not delay the next shot; TryEnter keeps it from
                         // blocking on Shoot.
-                        if (textSeek > 0 && c > 100)
+                        if (textSeek > 0 && waitMs > 100)
                         {
                             if (System.Threading.Monitor.TryEnter(danmuInfos, 100))
                             {
@@ -225,12 +225,12 @@ namespace Rain
                                     System.Threading.Monitor.Exit(danmuInfos);
                                 }
                             }
-                            c = 1000 - (int)(DateTime.Now - _lastShootTime).TotalMilliseconds;
+                            waitMs = 1000 - (int)(DateTime.Now - _lastShootTime).TotalMilliseconds;
                         }
 
-                        if (c > 0)
+                        if (waitMs > 0)
                         {
-                            System.Threading.Thread.Sleep(c);
+                            System.Threading.Thread.Sleep(waitMs);
                         }
 
                         // While the screen is full, waits in 500 ms steps for at most 10 s and
